@@ -55,7 +55,7 @@ public class Connection_GUI : MonoBehaviour
 	
 	void OnConnectedToServer()
 	{	
-		networkView.RPC("init", RPCMode.Server);
+		networkView.RPC("init", RPCMode.All);
 	}
 	
 	void OnPlayerConnected(NetworkPlayer player)

@@ -105,6 +105,7 @@ public class Creep : MonoBehaviour
 		if(timerMine >= MineDelay) {
 			Mine miner = (Mine) mine.GetComponent("Mine");
 			float miner_dano = miner.dano(MineAtt);		
+			connection.Gold[player] += miner_dano;
 			connection.networkView.RPC("danoMine", RPCMode.Others, miner.networkView.viewID, miner_dano, player);
 			
 			if(miner.Gold <= 0) {
