@@ -67,11 +67,13 @@ public class Scene
 		for(int p = 0; p < 2; p++)
 		{
 			connection.Beziers.Add(Prefab("Bezier" + p, "Bezier" + p).AddComponent<Bezier>().gameObject);
-			connection.Mines.Add(Networked("Mine" + p, "Mine" + p).AddComponent<Mine>().gameObject);
-			((Mine) connection.Mines[p].GetComponent("Mine")).Gold = 100;
+			Mine mine = Networked("Mine" + p, "Mine" + p).AddComponent<Mine>();
+			mine.Gold = 100;
+			connection.Mines.Add(mine.gameObject);
 			connection.Squares.Add(Networked("Square" + p, "Square" + p).AddComponent<Square>().gameObject);
-			connection.Bases.Add(Networked("Base" + p, "Base" + p).AddComponent<Base>().gameObject);
-			((Base) connection.Bases[p].GetComponent("Base")).Life = 50;
+			Base b = Networked("Base" + p, "Base" + p).AddComponent<Base>();
+			b.Life = 50;
+			connection.Bases.Add(b.gameObject);
 			Bullet bullet = Networked("Bullet" + p, "Bullet" + p).AddComponent<Bullet>();
 			bullet.Velocity = 30;
 

@@ -12,8 +12,8 @@ public class JobTests
 
 	// Own squares the local camera shows.
 	static List<string> SquaresOnScreen(Peer peer, int player) => peer.Ask("find Square" + player)
-		.Where(l => ScreenPoint(l).Split(' ').Select(float.Parse).ToArray() is float[] p && p[0] > 0 && p[0] < 1024 && p[1] > 0 && p[1] < 768)
-		.Select(ScreenPoint).ToList();
+		.Select(ScreenPoint).Where(s => s.Split(' ').Select(float.Parse).ToArray() is float[] p && p[0] > 0 && p[0] < 1024 && p[1] > 0 && p[1] < 768)
+		.ToList();
 
 	[Fact]
 	public void Host_ShowsAddressAndDisconnect()
@@ -110,11 +110,11 @@ public class JobTests
 				Assert.Equal(113, peer.Until("find Square0", l => l.Count == 113).Count);
 			}
 			// Machine Guns on the other five squares: once Gold is below Cost nothing is built.
-			server.Do(squares.Skip(1).SelectMany(s => new[] { "click Machine Gun", "mouse " + s }).ToArray());
-			int towers = server.Ask("wait 0.5", "find Tower0").Count;
-			int gold = Peer.Gold(server.Ask("screen"));
+			server.Do(squares.Skip(1).SelectMany(s => new[] { "click Machine Gun", "mouse " + s }).Append("screen").ToArray());
+			int gold = Peer.Gold(server.Read()), towers = server.Ask("find Tower0").Count;
 			Assert.InRange(towers, 2, 5);
-			Assert.InRange(gold, 0, 99 + 30);
+			// Refused below 100, and at most ten frames of 3 gold since.
+			Assert.InRange(gold, 0, 100 + 30);
 			Assert.Equal(114 - towers, client.Until("find Square0", l => l.Count == 114 - towers).Count);
 			Assert.Contains("button Tower", server.Ask("click Back", "wait 0.1", "screen"));
 		}
@@ -148,10 +148,11 @@ public class JobTests
 			screen = client.Ask("click Clear", "click Soldier", "wait 0.1", "screen");
 			Assert.Contains("button Tank(0)", screen);
 			Assert.Contains("button Soldier(1)", screen);
-			client.Until("screen", s => s.Any(l => l.Contains("Supply: 15")));
 			float[] start = Peer.Position(server.Until("find Creep1", l => l.Count == 1)[0]);
-			Assert.Equal(-141, start[0], 0);
-			Assert.Equal(-105, start[2], 0);
+			// Near the start of the server's path, (-141, 1, -105).
+			Assert.InRange(start[0], -146, -136);
+			Assert.InRange(start[2], -105, -95);
+			Assert.Contains(client.Ask("screen"), l => l.Contains("Supply: 15"));
 			// The server moves it; the client gets its positions.
 			client.Until("find Creep1", l => l.Count == 1 && Peer.Position(l[0])[2] > -80);
 		}

@@ -25,11 +25,20 @@ sealed class Peer : IDisposable
 	public static (Peer, Peer) Join()
 	{
 		Peer server = new Peer(), client = new Peer();
-		server.Ask("click Start Server", "screen");
-		client.Do("type 0 127.0.0.1", "click Connect");
-		foreach (Peer p in new[] { server, client })
-			p.Until("screen", s => s.Any(l => l.StartsWith("box Gold:")));
-		return (server, client);
+		try
+		{
+			server.Ask("click Start Server", "screen");
+			client.Do("type 0 127.0.0.1", "click Connect");
+			foreach (Peer p in new[] { server, client })
+				p.Until("screen", s => s.Any(l => l.StartsWith("box Gold:")));
+			return (server, client);
+		}
+		catch
+		{
+			server.Dispose();
+			client.Dispose();
+			throw;
+		}
 	}
 
 	public void Do(params string[] commands)
