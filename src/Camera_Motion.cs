@@ -48,8 +48,8 @@ public class Camera_Motion : MonoBehaviour
 		Vector3 Wz = new Vector3(transform.up.x, 0, transform.up.z) * Az;
 		Vector3 Wx = new Vector3(transform.right.x, 0, transform.right.z) * Ax;
 		
-		float x = transform.position.x + (Wz+Wx).normalized.x * Velocity;
-		float z = transform.position.z + (Wz+Wx).normalized.z * Velocity;
+		float x = transform.position.x + (Wz+Wx).x * Velocity;
+		float z = transform.position.z + (Wz+Wx).z * Velocity;
 
 		x = Mathf.Min(Mathf.Max(x, MinPosition.x),MaxPosition.x);
 		z = Mathf.Min(Mathf.Max(z, MinPosition.y),MaxPosition.y);

@@ -175,6 +175,7 @@ public class Connection_GUI : MonoBehaviour
 				if(type < 0 || type >= CreepLife.Count || type >= CreepVelocity.Count)
 					break;
 				GameObject []mines = GameObject.FindGameObjectsWithTag("Mine"+(1-id));
+				System.Array.Sort(mines, (a, b) => ((Mine)a.GetComponent("Mine")).pos - ((Mine)b.GetComponent("Mine")).pos);
 				if(index >= 0 && index < mines.Length)
 					c.init(mines[index],id, type);
 				else

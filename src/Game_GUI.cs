@@ -58,13 +58,15 @@ public class Game_GUI : MonoBehaviour {
 		} else if(p.getState() == TECH) {
 			// Each upgrade list is bought in order, one step per click; the button vanishes once
 			// the counter reaches the list length, so the index never goes out of range.
-			if (cont_upVelocity < upVelocity.Count && GUI.Button (new Rect (0, Screen.height-80,100f,80f),"Light Weight(" + (cont_upVelocity + 1) + ")")) {
+			if (cont_upVelocity < upVelocity.Count && GUI.Button (new Rect (0, Screen.height-80,100f,80f),"Light Weight(" + (cont_upVelocity + 1) + ")") && connection.Gold[player] >= costVelocity[cont_upVelocity]) {
+				connection.Gold[player] -= costVelocity[cont_upVelocity];
 				// Both entries are raised together, so an upgrade applies to creeps of both
 				// players.
 				connection.CreepVelocity[0] += upVelocity[cont_upVelocity];
 				connection.CreepVelocity[1] += upVelocity[cont_upVelocity];
 				cont_upVelocity++;
-			} else if(cont_upLife < upLife.Count && GUI.Button (new Rect (100, Screen.height-80,100f,80f),"Improve Armor(" + (cont_upLife + 1) + ")")) {
+			} else if(cont_upLife < upLife.Count && GUI.Button (new Rect (100, Screen.height-80,100f,80f),"Improve Armor(" + (cont_upLife + 1) + ")") && connection.Gold[player] >= costLife[cont_upLife]) {
+				connection.Gold[player] -= costLife[cont_upLife];
 				connection.CreepLife[0] += upLife[cont_upLife];
 				connection.CreepLife[1] += upLife[cont_upLife];
 				cont_upLife++;
@@ -101,8 +103,8 @@ public class Game_GUI : MonoBehaviour {
 				mine[m.pos] = m;	
 			}
 			// Maps each slot to its rank among the surviving mines, because throwsCreeps indexes
-			// the unordered FindGameObjectsWithTag array with currentMine. Example: if only slots
-			// 0 and 2 remain, pos becomes [0, 3, 1].
+			// the mines, sorted by slot, with currentMine. Example: if only slots 0 and 2 remain,
+			// pos becomes [0, 3, 1].
 			int t = 0, i = 0;
 			for( ; t < 3; t++) {
 				if(mine[t] == null) {

@@ -55,6 +55,8 @@ public class Scene
 		Game_GUI gui = connection.Game_GUI.AddComponent<Game_GUI>();
 		gui.upLife = new List<float> { 20, 40 };
 		gui.upVelocity = new List<float> { 3, 5 };
+		gui.costLife = new List<int> { 50, 100 };
+		gui.costVelocity = new List<int> { 50, 100 };
 		connection.Players = new List<GameObject>();
 		connection.Mines = new List<GameObject>();
 		connection.Squares = new List<GameObject>();
@@ -91,7 +93,8 @@ public class Scene
 			Camera_Motion motion = player.AddComponent<Camera_Motion>();
 			motion.MinPosition = new Vector2(-250, -250);
 			motion.MaxPosition = new Vector2(250, 250);
-			motion.Velocity = 2;
+			// Units a second at full input.
+			motion.Velocity = 60;
 			motion.MaxZoom = 3;
 			motion.DeltaZoom = 10;
 			connection.Players.Add(player);

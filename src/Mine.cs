@@ -13,7 +13,7 @@ public class Mine : MonoBehaviour {
 			Gold -= value;
 			return value;
 		} else {
-			float val = Gold;
+			float val = Mathf.Max(Gold, 0);
 			Gold = -10;
 			return val;
 		}

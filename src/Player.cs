@@ -155,17 +155,15 @@ public class Player : MonoBehaviour {
 		if(Network.isServer) player = 0;
 		else player = 1;
 		GameObject[] mines = GameObject.FindGameObjectsWithTag("Mine"+(1-player));
+		System.Array.Sort(mines, (a, b) => ((Mine)a.GetComponent("Mine")).pos - ((Mine)b.GetComponent("Mine")).pos);
 		GameObject toSend = GameObject.FindGameObjectWithTag("Bezier"+(1-player));
 		Bezier bezier = (Bezier)toSend.GetComponent("Bezier");
-		// currentMine is a rank in the mines array; if that many mines no longer exist, the wave
-		// goes with no mine target.
+		// currentMine is a rank in the mines array, sorted by slot; if that many mines no longer
+		// exist, the wave goes with no mine target.
 		if(currentMine < mines.Length) {
 			foreach (int i in wave) {
 				GameObject creep = (GameObject)Network.Instantiate(CreepsType[i], bezier.points[0], Quaternion.LookRotation(bezier.points[1] - bezier.points[0]), 0);
-				GameObject[] creepsLocal = GameObject.FindGameObjectsWithTag("Creep" + player);
-				// Takes the newest local creep as the one just spawned; this relies on the tag
-				// search returning it last.
-				Creep c = (Creep)creepsLocal[creepsLocal.Length-1].GetComponent("Creep");
+				Creep c = (Creep)creep.GetComponent("Creep");
 				c.init(mines[currentMine], player, i);
 				// Peers get the creep's view ID so they can run the same init on their copy.
 				connection.networkView.RPC("initCreep", RPCMode.Others, currentMine, player, creep.networkView.viewID, i);
@@ -173,8 +171,7 @@ public class Player : MonoBehaviour {
 		} else {
 			foreach (int i in wave) {
 				GameObject creep = (GameObject)Network.Instantiate(CreepsType[i], bezier.points[0], Quaternion.LookRotation(bezier.points[1] - bezier.points[0]), 0);
-				GameObject[] creepsLocal = GameObject.FindGameObjectsWithTag("Creep" + player);
-				Creep c = (Creep)creepsLocal[creepsLocal.Length-1].GetComponent("Creep");
+				Creep c = (Creep)creep.GetComponent("Creep");
 				c.init(null, player, i);
 				connection.networkView.RPC("initCreep", RPCMode.Others, currentMine, player, creep.networkView.viewID, i);
 			}

@@ -34,10 +34,7 @@ public abstract class Tower : MonoBehaviour {
 			if(creep == null) 
 				return;
 			GameObject bul = (GameObject)Network.Instantiate(Bullet, transform.position, Quaternion.identity, 0);
-			GameObject[] bullets = GameObject.FindGameObjectsWithTag("Bullet"+player);
-			// Takes the newest local bullet as the one just made, relying on tag search order as
-			// with creeps.
-			Bullet b = (Bullet)bullets[bullets.Length-1].GetComponent("Bullet");
+			Bullet b = (Bullet)bul.GetComponent("Bullet");
 			b.init(creep, gameObject);
 			connection.networkView.RPC("initBullet", RPCMode.Others,bul.networkView.viewID, creep.networkView.viewID, networkView.viewID);
 			tempo = 0.0f;

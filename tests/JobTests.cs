@@ -67,7 +67,10 @@ public class JobTests
 		(Peer server, Peer client) = Peer.Join();
 		using (server) using (client)
 		{
-			string camera = server.Ask("axis Horizontal 1", "wait 3", "axis Horizontal 0", "axis Vertical 1", "wait 4", "axis Vertical 0", "find Player0")[0];
+			// Half input, half of Velocity a second: 32 frames of 1 unit.
+			string camera = server.Ask("axis Horizontal 0.5", "wait 1", "axis Horizontal 0", "find Player0")[0];
+			Assert.InRange(Peer.Position(camera)[0], 127 + 30, 127 + 34);
+			camera = server.Ask("axis Horizontal 1", "wait 3", "axis Horizontal 0", "axis Vertical 1", "wait 5", "axis Vertical 0", "find Player0")[0];
 			Assert.Equal(new[] { 250f, 80, 250 }, Peer.Position(camera));
 			camera = server.Ask("axis Mouse ScrollWheel 1", "wait 1", "axis Mouse ScrollWheel 0", "find Player0")[0];
 			Assert.Equal(3, Peer.Field(camera, "Zoom"));
@@ -126,7 +129,10 @@ public class JobTests
 		(Peer server, Peer client) = Peer.Join();
 		using (server) using (client)
 		{
-			List<string> screen = client.Ask("click Tech", "click Light Weight(1)", "click Light Weight(2)", "click Improve Armor(1)", "wait 0.1", "screen");
+			// A step costs its entry of costVelocity / costLife: 50, less five frames of 3 gold.
+			client.Do("click Tech", "wait 0.1", "screen", "click Light Weight(1)", "wait 0.1", "screen");
+			Assert.InRange(Peer.Gold(client.Read()) - Peer.Gold(client.Read()), 30, 50);
+			List<string> screen = client.Ask("click Light Weight(2)", "click Improve Armor(1)", "wait 0.1", "screen");
 			Assert.DoesNotContain(screen, l => l.Contains("Light Weight"));
 			Assert.Contains("button Improve Armor(2)", screen);
 			client.Do("click Back", "click Creep", "click Soldier");
@@ -164,9 +170,10 @@ public class JobTests
 		(Peer server, Peer client) = Peer.Join();
 		using (server) using (client)
 		{
-			server.Do("click Creep", "click Tank");
-			server.Until("find Creep0", l => l.Count == 1);
-			// 422 frames of 90 gold a second, and the enemy's first mine.
+			server.Do("click Creep", "click Tank", "click Tank");
+			server.Until("find Creep0", l => l.Count == 2);
+			// 422 frames of 90 gold a second, and the enemy's first mine, whose last gold both
+			// tanks drain in one frame.
 			server.Do("click Clear", "click Back", "screen", "wait 14", "screen");
 			Assert.InRange(Peer.Gold(server.Read()) - Peer.Gold(server.Read()), -1367, -1365);
 			foreach (Peer peer in new[] { server, client })
