@@ -37,8 +37,8 @@ public class Bullet : MonoBehaviour {
 		
 		if(dir.magnitude < 1)
 		{
-			Tower target = (Tower) _Attacker.GetComponent("Tower");
-			target.Attack_Creep(_Target);
+			Tower tower = (Tower) _Attacker.GetComponent("Tower");
+			tower.Attack_Creep(_Target);
 			connection.networkView.RPC("killBullet", RPCMode.Others, this.networkView.viewID);
 			Destroy(this.gameObject);
 			return;

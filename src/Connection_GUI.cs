@@ -151,11 +151,11 @@ public class Connection_GUI : MonoBehaviour
 	[RPC]
 	void fixMine(Quaternion rot, int id, NetworkViewID idMine, int pos)
 	{
-		GameObject[] sqs = GameObject.FindGameObjectsWithTag("Mine"+id);
-		foreach (GameObject sq in sqs) {
-			if(sq.networkView.viewID == idMine) {
-				sq.transform.rotation = rot;
-				Mine mine = (Mine) sq.GetComponent("Mine");
+		GameObject[] mines = GameObject.FindGameObjectsWithTag("Mine"+id);
+		foreach (GameObject mi in mines) {
+			if(mi.networkView.viewID == idMine) {
+				mi.transform.rotation = rot;
+				Mine mine = (Mine) mi.GetComponent("Mine");
 				mine.pos = pos;
 				break;
 			}

@@ -33,8 +33,8 @@ public class Game_GUI : MonoBehaviour {
 			player = 0;
 		else
 			player = 1;
-		GameObject go2 = GameObject.FindGameObjectWithTag ("Player" + player);
-		Player p = (Player)go2.GetComponent("Player");
+		GameObject go = GameObject.FindGameObjectWithTag ("Player" + player);
+		Player p = (Player)go.GetComponent("Player");
 		GUI.Box (new Rect(Screen.width-200, 0, 200f, 20f), "Gold: " + String.Format ("{0,-5} Supply: {1,-5}", (int)connection.Gold[player], (int)p.Supply));
 
 		if(p.getState() == DEFAULT) {
