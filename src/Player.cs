@@ -86,12 +86,7 @@ public class Player : MonoBehaviour {
 		Tower torre = (Tower)TowersType[currentTower].GetComponent("Tower");
 		if(connection.Gold[player] >= torre.Cost) {
 			Vector3 local = getPoint();
-			int id;
-			if(Network.isServer)
-				id = 0;
-			else 
-				id = 1;
-			GameObject[] squares = GameObject.FindGameObjectsWithTag("Square" + id);
+			GameObject[] squares = GameObject.FindGameObjectsWithTag("Square" + player);
 			foreach (GameObject sq in squares){
 				// Builds on the first own square within 7 units of the click; the square is
 				// destroyed so it cannot be used twice, and the selection is cleared after one
@@ -151,9 +146,6 @@ public class Player : MonoBehaviour {
 	}
 	
 	public void throwsCreeps () {
-		int player;
-		if(Network.isServer) player = 0;
-		else player = 1;
 		GameObject[] mines = GameObject.FindGameObjectsWithTag("Mine"+(1-player));
 		System.Array.Sort(mines, (a, b) => ((Mine)a.GetComponent("Mine")).pos - ((Mine)b.GetComponent("Mine")).pos);
 		GameObject toSend = GameObject.FindGameObjectWithTag("Bezier"+(1-player));
