@@ -3,8 +3,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Bottom-bar menu for the local player; the state constants must match the values Player.getState
-/// returns, and DEFAULT is 0 because Player.Start resets state to 0.
+/// Bottom-bar menu for the local player; the state constants are the values Player.getState
+/// returns, and Player.Start resets the state to DEFAULT.
 /// </summary>
 public class Game_GUI : MonoBehaviour {
 	public const int DEFAULT = 0, TOWER = 1, TECH = 2, CREEP = 3, TARGET = 4;

@@ -40,7 +40,7 @@ public class Player : MonoBehaviour {
 	// Use this for initialization
 	public void Start () {
 		int ways = 3;
-		this.state = 0;
+		this.state = Game_GUI.DEFAULT;
 		this.currentMine = 0;
 		this.timer = 0.0f;
 		// -1 means no tower is selected; Update only tries to build while it is not -1.
